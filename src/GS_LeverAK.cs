@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class GS_LeverAK : MonoBehaviour
+{
+    private GS_LeverSelector leverSeletor;
+    public GS_TriggerGroup.FireMode[] leverVal;
+    public float[] boltMax;
+    public GS_TriggerGroup triggerGroup;
+    public GS_Animation animBolt;
+
+    void Start()
+    {
+        leverSeletor = GetComponent<GS_LeverSelector>();
+    }
+
+    void Update()
+    {
+        int val = leverSeletor.GetArrestedId();
+        triggerGroup.fireMode = leverVal[val];
+        if (animBolt != null)
+        {
+            animBolt.maxValue = boltMax[val];
+        }
+    }
+}

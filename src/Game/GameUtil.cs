@@ -1,0 +1,19 @@
+using UnityEngine;
+using System;
+
+public class GameUtil : MonoBehaviour {
+
+	public static bool ProbabilityCheck(float probability) {
+		float i = UnityEngine.Random.Range(0, 100);
+		bool b = (i <= probability);
+		return b;
+	}
+	
+	public static void PlayWithPitch(string snd, float pitch){
+		AudioObject obj = AudioController.Play(snd);
+		if(obj != null){
+			obj.pitch = pitch;
+		}
+	}
+
+}

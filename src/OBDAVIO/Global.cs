@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Global : MonoBehaviour {
+
+	public static int VersionCode = 1;
+	
+}
