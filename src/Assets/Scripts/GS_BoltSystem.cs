@@ -306,7 +306,7 @@ public class GS_BoltSystem : MonoBehaviour {
                             ChangeBoltState(BoltState.Backward);
                         }
                     } else {
-                        if (triggerGroup.GetState() != GS_TriggerGroup.TriggerState.Safe) {
+                        if (triggerGroup.GetState() != GS_TriggerGroup.TriggerState.Safety) {
                             weaponEffects.Trigger();
                         }
                         ChangeBoltState(BoltState.Idle);

@@ -105,3 +105,25 @@ public class MenuPolicyAge : MonoBehaviour {
         return !MenuPolicyHelper.IsBirthyearKnown();
     }
 }
+
+public class MenuPolicy : MonoBehaviour {
+    public void Agree()
+    {
+        MenuPolicyHelper.AgreePolicy();
+
+        StartCoroutine(SendAgreementAndLoadLevel());
+    }
+
+    public void AgreeNonEU()
+    {
+        MenuPolicyHelper.AgreeNonEU();
+
+        SceneManager.LoadScene("Menu");
+    }
+
+    IEnumerator SendAgreementAndLoadLevel()
+    {
+        yield return StartCoroutine(MenuPolicyHelper.SendConsentAgreementToServer());
+        SceneManager.LoadScene("Menu");
+    }
+}
