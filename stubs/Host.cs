@@ -50,10 +50,14 @@ namespace UnityEngine
                 if (Scene.Call(c, "Start") is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
             }
             Each("Update");
-            foreach (var co in Scene.coroutines.ToArray())
+            for (bool stepped = true; stepped; )
             {
-                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
-                else if (co.Ready) co.Step();
+                stepped = false;
+                foreach (var co in Scene.coroutines.ToArray())
+                {
+                    if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
+                    else if (!co.done && co.Ready) { co.Step(); stepped = true; }
+                }
             }
             Scene.coroutines.RemoveAll(co => co.done);
             Each("LateUpdate");

@@ -222,7 +222,7 @@ namespace UnityEngine
             object y = routine.Current;
             waitFor = y as Coroutine ?? (y is IEnumerator e ? owner.StartCoroutine(e) : null);
             resumeTime = y is WaitForSeconds w ? Time.time + w.seconds : 0;
-            resumeFrame = Time.frameCount + 1;
+            resumeFrame = waitFor == null ? Time.frameCount + 1 : 0;
         }
     }
 
