@@ -17,6 +17,7 @@ public class Pistol
     public GS_Magazine magazine;
     public GS_Muzzle muzzle;
     public GS_Orientation orientation;
+    public Transform back;
     public GS_Animation slide, trigger, hammer, hammerSpur, safetyLever, slideStop, magazineRelease;
 
     public static Pistol Build()
@@ -43,7 +44,7 @@ public class Pistol
         p.orientation = go.AddComponent<GS_Orientation>();
         Transform w = p.weapon.transform;
 
-        var back = Part<Transform>("Back", w, Vector3.zero);
+        var back = p.back = Part<Transform>("Back", w, Vector3.zero);
         back.localEulerAngles = new Vector3(0, -90, 0);
         p.slide = Control("Slide", w, GS_Interactable.InteractionType.Drag, new Vector3(0, 0.03f, 0), new Vector3(0.2f, 0.03f, 1), back);
         p.slide.animTarget = Part<Transform>("Slide Model", w, new Vector3(0, 0.03f, 0));

@@ -80,5 +80,6 @@ public abstract class PistolTest : SceneTest
         InsertMagazine();
         Rack();
         ToggleSafety();
+        Host.Run(0.1f);
     }
 }
