@@ -165,7 +165,9 @@ public class MechanismTests : PistolTest
         toggle.gameObject.AddComponent<GS_Bolt_Lock_Toggle>();
         Host.Run(0.2f);
         Assert.Equal(1, toggle.GetValue());
-        Assert.Equal(1, p.slideStop.GetValue());
+        ToggleSafety();
+        Click(285, 340);
+        Assert.Equal(0, toggle.GetValue());
     }
 
     [Fact]
