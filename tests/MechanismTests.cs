@@ -258,4 +258,28 @@ public class MechanismTests : PistolTest
         Assert.Equal(GS_TriggerGroup.FireMode.Burst, p.triggerGroup.fireMode);
         Assert.Equal(3, Played("MP5_Lever"));
     }
+
+    [Fact]
+    public void MultiSelectorTurnsTowardThePointerAndBackToTheNearestPose()
+    {
+        var multi = Make<GS_MultiSelector>("Multi Selector");
+        multi.selector = Go("Selector");
+        multi.selector.transform.position = new Vector3(0.3f, 1.2f, 0);
+        Pistol.Control("Selector Grip", multi.transform, GS_Interactable.InteractionType.Hold, new Vector3(0.3f, 1.2f, 0), Vector3.one * 0.02f, null);
+        multi.poses = new[] { Go("Up"), Go("Right") };
+        multi.poses[0].transform.position = new Vector3(0.3f, 1.3f, 0);
+        multi.poses[1].transform.position = new Vector3(0.4f, 1.2f, 0);
+        multi.lookUp = Make<Transform>("Look Up");
+        multi.arrestPos = Make<Transform>("Arrest");
+        multi.arrestPos.position = new Vector3(0.3f, 1.25f, 0);
+        Start();
+        multi.arrestPos.position = new Vector3(0.3f, 1.26f, 0);
+
+        Drag(700, 500, 750, 500, false);
+        Host.Run(0.3f);
+        Assert.True(Vector3.Distance(multi.selector.transform.forward, -Vector3.right) < 0.01f);
+        Host.Pointer(750, 500, false);
+        Host.Run(0.3f);
+        Assert.True(Vector3.Distance(multi.selector.transform.forward, Vector3.up) < 0.01f);
+    }
 }
