@@ -78,6 +78,18 @@ public class PistolTests : PistolTest
     }
 
     [Fact]
+    public void InternalMagazineInsertsItself()
+    {
+        p.magazine.internalMagazine = true;
+        Start();
+        Assert.Same(p.magazine, p.magazineManager.GetMagazine());
+        Assert.Equal(0, Played("M9_Magazine_In"));
+        ReleaseMagazine();
+        Host.Run(1);
+        Assert.Equal(0.95f, p.magazine.transform.position.y, 2);
+    }
+
+    [Fact]
     public void MagazineWhoseDetectionColliderIsOffIsRefused()
     {
         Start();
