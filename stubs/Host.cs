@@ -16,7 +16,7 @@ namespace UnityEngine
         {
             Scene.Clear();
             running = quit = held = wasHeld = false;
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
             Input.mousePosition = Vector3.zero;
@@ -38,7 +38,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += seconds;
             Input.down = held && !wasHeld;
             Input.up = !held && wasHeld;
             Input.held = held;
@@ -86,7 +85,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }

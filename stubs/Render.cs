@@ -38,7 +38,6 @@ namespace UnityEngine
 
     public class Texture : Object { }
 
-    public class Texture2D : Texture { }
 }
 
 namespace UnityEngine.UI
