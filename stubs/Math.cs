@@ -135,6 +135,13 @@ namespace UnityEngine
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
             Vector3 f = forward.normalized, r = Vector3.Cross(up, f).normalized, u = Vector3.Cross(f, r);
+            if (f.sqrMagnitude == 0) return identity;
+            if (r.sqrMagnitude == 0)
+            {
+                // forward along up: the shortest arc that turns +Z onto forward
+                Vector3 c = Vector3.Cross(Vector3.forward, f);
+                return f.z < -0.9999f ? new Quaternion(0, 1, 0, 0) : Normalize(new Quaternion(c.x, c.y, c.z, 1 + f.z));
+            }
             float trace = r.x + u.y + f.z;
             if (trace > 0)
             {

@@ -88,7 +88,8 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit() { Host.quit = true; }
+        // Unity writes PlayerPrefs when the game quits.
+        public static void Quit() { PlayerPrefs.Save(); Host.quit = true; }
     }
 
     public class WWWForm

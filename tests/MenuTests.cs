@@ -113,11 +113,16 @@ public class MenuTests : SceneTest
 
         menu.LoadScene("Range");
         Assert.Equal("Range", SceneManager.GetActiveScene().name);
+        GameOptions.SetScale(1.4f);
+        GameOptions.RestoreDefault();
         menu.LanguageSelection();
         Assert.False(GameOptions.IsLanguageConfigured());
         Assert.Equal("MenuLanguage", SceneManager.GetActiveScene().name);
         menu.Quit();
         Assert.True(Host.quit);
+        Host.ReloadPrefs();
+        Assert.Equal(1, GameOptions.GetScale());
+        Assert.False(GameOptions.IsLanguageConfigured());
     }
 
     static MenuWeaponSelection Weapons(params string[] packs)

@@ -219,6 +219,11 @@ public class PartsTests : SceneTest
         look.lookTarget.position = new Vector3(0, 0, -1);
         Host.Frame();
         Assert.True(Vector3.Distance(look.transform.forward, -Vector3.forward) < 0.001f);
+        look.lookTarget.position = new Vector3(0, 5, 0);
+        Host.Frame();
+        Quaternion q = look.transform.rotation;
+        Assert.True(Vector3.Distance(look.transform.forward, Vector3.up) < 0.001f);
+        Assert.Equal(1, Quaternion.Dot(q, q), 3);
         Vector3 offset = rattle.transform.localPosition - new Vector3(0, 2, 0);
         Assert.True(offset.sqrMagnitude > 0 && Mathf.Abs(offset.x) <= 0.01f && Mathf.Abs(offset.y) <= 0.01f && Mathf.Abs(offset.z) <= 0.01f);
     }

@@ -63,7 +63,7 @@ public abstract class PistolTest : SceneTest
 
     protected static void InsertMagazine() { Drag(650, 250, 600, 250); }
     protected static void Rack() { Drag(400, 330, 330, 330); }
-    protected static void ToggleSafety() { Click(330, 300); }
+    protected static void ToggleSafety() { Click(330, 304); }
     protected static void ReleaseMagazine() { Click(360, 280); }
 
     protected static void PullTrigger(float hold = 0.3f)
