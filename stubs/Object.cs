@@ -207,12 +207,13 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal bool done;
         Coroutine waitFor;
+        WWW request;
         float resumeTime;
         int resumeFrame;
 
         internal bool Ready
         {
-            get { return (waitFor == null || waitFor.done) && Time.time >= resumeTime && Time.frameCount >= resumeFrame; }
+            get { return (waitFor == null || waitFor.done) && (request == null || request.isDone) && Time.time >= resumeTime && Time.frameCount >= resumeFrame; }
         }
 
         internal void Step()
@@ -220,6 +221,7 @@ namespace UnityEngine
             if (done || !routine.MoveNext()) { done = true; return; }
             object y = routine.Current;
             waitFor = y as Coroutine ?? (y is IEnumerator e ? owner.StartCoroutine(e) : null);
+            request = y as WWW;
             resumeTime = y is WaitForSeconds w ? Time.time + w.seconds : 0;
             resumeFrame = waitFor == null ? Time.frameCount + 1 : 0;
         }

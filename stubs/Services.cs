@@ -1,11 +1,12 @@
 // Stand-in for Unity's services that the scripts call: PlayerPrefs (kept in a file), Resources (files beside
 // the program), Debug (standard output), Application, SceneManager (records the scene; no scene files), and
-// WWW/WWWForm (no network here: each request completes at once with empty text and an error).
+// WWW/WWWForm (sent to the host that the setting WWW_HOST names; without it, no network).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
@@ -94,26 +95,50 @@ namespace UnityEngine
 
     public class WWWForm
     {
-        public readonly Dictionary<string, string> fields = new Dictionary<string, string>();
+        internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         public void AddField(string name, string value) { fields[name] = value; }
         public void AddField(string name, int value) { fields[name] = value.ToString(CultureInfo.InvariantCulture); }
     }
 
+    // A web request. The setting WWW_HOST (e.g. http://127.0.0.1:8080) takes the place of the URL's scheme and
+    // host, and the request is sent: GET, or POST of the form. Without it nothing leaves the machine: the request
+    // ends at once with empty text and an error. A coroutine that yields it goes on once it is done.
     public class WWW
     {
-        // Every request made, so that what was sent stays readable.
+        static readonly HttpClient client = new HttpClient();
+        // Every request made, so that a test can wait for their answers.
         public static readonly List<WWW> sent = new List<WWW>();
-        public string url { get; }
-        public WWWForm form { get; }
-        public string text { get { return ""; } }
-        public string error { get { return "no network"; } }
-        public bool isDone { get { return true; } }
+        volatile bool done;
+        public string text { get; private set; } = "";
+        public string error { get; private set; }
+        public bool isDone { get { return done; } }
 
         public WWW(string url, WWWForm form = null)
         {
-            this.url = url;
-            this.form = form;
             sent.Add(this);
+            string host = Environment.GetEnvironmentVariable("WWW_HOST");
+            if (string.IsNullOrEmpty(host))
+            {
+                error = "no network";
+                done = true;
+                return;
+            }
+            Send(host.TrimEnd('/') + new Uri(url).PathAndQuery, form);
+        }
+
+        async void Send(string address, WWWForm form)
+        {
+            try
+            {
+                var answer = form == null ? await client.GetAsync(address) : await client.PostAsync(address, new FormUrlEncodedContent(form.fields));
+                text = await answer.Content.ReadAsStringAsync();
+                if (!answer.IsSuccessStatusCode) error = (int)answer.StatusCode + " " + answer.ReasonPhrase;
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            done = true;
         }
     }
 }

@@ -1,15 +1,57 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Web;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class PolicyTests : SceneTest
+// The EU check and the consent service are the replacement in stubs/WebServices, started here on loopback.
+public class PolicyTests : SceneTest, IDisposable
 {
     MenuPolicyAge age;
+    HttpListener server;
 
-    void BuildAgePanel()
+    public PolicyTests() { File.Delete(WebServices.consentFile); }
+
+    public void Dispose()
     {
+        server?.Close();
+        Environment.SetEnvironmentVariable("WWW_HOST", null);
+    }
+
+    void Serve(string country)
+    {
+        server?.Close();
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        server = WebServices.Start(port, country);
+        Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:" + port);
+    }
+
+    // Runs frames until every request is answered, then one more, in which the coroutines waiting for them go on.
+    static void AwaitAnswers()
+    {
+        for (var watch = Stopwatch.StartNew(); !WWW.sent.All(w => w.isDone) && watch.ElapsedMilliseconds < 10000; Thread.Sleep(1)) Host.Frame();
+        Host.Frame();
+    }
+
+    static System.Collections.Specialized.NameValueCollection KeptForm()
+    {
+        return HttpUtility.ParseQueryString(File.ReadAllLines(WebServices.consentFile).Last());
+    }
+
+    void BuildAgePanel(string country)
+    {
+        Host.NewScene();
+        Serve(country);
         Make<MenuPolicy>("Policy");
         age = Make<MenuPolicyAge>("Age");
         age.thisPanel = Go("This");
@@ -18,12 +60,13 @@ public class PolicyTests : SceneTest
         age.txtAge = Make<Text>();
         age.btnOk = Make<Button>();
         Host.Frame();
+        AwaitAnswers();
     }
 
     [Fact]
     public void AgePanelAsksTheAgeAndLeadsOn()
     {
-        BuildAgePanel();
+        BuildAgePanel("DE");
         Assert.Equal("0 years old", age.txtAge.text);
         Assert.False(age.btnOk.interactable);
         age.ValidateAge(1);
@@ -31,64 +74,58 @@ public class PolicyTests : SceneTest
         age.ValidateAge(25);
         Assert.Equal("25 years old", age.txtAge.text);
         Assert.True(age.btnOk.interactable);
-        Assert.StartsWith("https://", WWW.sent[0].url);
 
         age.AcceptAge();
         Assert.True(age.nextPanel.activeSelf);
         Assert.False(age.thisPanel.activeSelf);
         Assert.Equal(DateTime.Now.Year - 25, MenuPolicyHelper.GetBirthyear());
+        UnityEngine.Object.FindObjectOfType<MenuPolicy>().Agree();
+        Assert.Equal(2, PlayerPrefs.GetInt("policy"));
+        AwaitAnswers();
+        var form = KeptForm();
+        Assert.Equal("Guns Firearms Sim", form["p"]);
+        Assert.Equal(DateTime.Now.ToShortDateString(), form["cd"]);
+        Assert.Equal("1", form["a"]);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
-        Host.NewScene();
         PlayerPrefs.DeleteAll();
-        BuildAgePanel();
+        BuildAgePanel("DE");
         age.ValidateAge(12);
         age.AcceptAge();
         Assert.False(age.nextPanel.activeSelf);
         Assert.True(MenuPolicyHelper.IsEuConsent());
-        Host.Frame();
+        AwaitAnswers();
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
-        Host.NewScene();
         PlayerPrefs.DeleteAll();
-        BuildAgePanel();
-        Host.Frame();
+        BuildAgePanel("US");
         age.ValidateAge(30);
         age.AcceptAge();
         Assert.True(age.agreementPanel.activeSelf);
         Assert.False(age.nextPanel.activeSelf);
 
-        Host.NewScene();
-        BuildAgePanel();
+        BuildAgePanel("US");
         Assert.True(age.nextPanel.activeSelf);
     }
 
     [Fact]
-    public void AgreeingStoresTheConsentSendsItAndGoesToTheMenu()
+    public void AgreeingOutsideTheEuStoresTheConsentAndGoesToTheMenu()
     {
         var policy = Make<MenuPolicy>();
         Host.Frame();
         SceneManager.LoadScene("Policy");
         policy.AgreeNonEU();
         Assert.Equal(1, PlayerPrefs.GetInt("policy"));
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(MenuPolicyHelper.HasAgreedToPolicy());
         Assert.False(MenuPolicyHelper.IsEuConsent());
-
-        SceneManager.LoadScene("Policy");
-        policy.Agree();
-        Assert.True(MenuPolicyHelper.HasAgreedToPolicy() && MenuPolicyHelper.IsEuConsent());
-        string today = DateTime.Now.ToShortDateString();
-        Assert.Equal(today, MenuPolicyHelper.GetConsentAcceptedDate());
-        var form = WWW.sent[0].form.fields;
-        Assert.Equal("Guns Firearms Sim", form["p"]);
-        Assert.Equal(today, form["cd"]);
-        Assert.Equal("1", form["a"]);
-        Host.Frame();
+        Assert.Equal(DateTime.Now.ToShortDateString(), MenuPolicyHelper.GetConsentAcceptedDate());
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
     public void WithdrawingRevokesTheConsent()
     {
+        Serve("DE");
         var withdraw = Make<MenuPolicyWithdraw>();
         withdraw.canvas = Go("Canvas");
         withdraw.toggleObjectsOnShow = new[] { Go("Menu") };
@@ -104,10 +141,10 @@ public class PolicyTests : SceneTest
         MenuPolicyHelper.AgreePolicy();
         withdraw.Yes();
         Assert.False(MenuPolicyHelper.HasAgreedToPolicy());
-        var form = WWW.sent[0].form.fields;
+        AwaitAnswers();
+        var form = KeptForm();
         Assert.Equal(DateTime.Now.ToShortDateString(), form["wd"]);
         Assert.Equal("0", form["a"]);
-        Host.Frame();
         Assert.Equal("Policy", SceneManager.GetActiveScene().name);
     }
 
