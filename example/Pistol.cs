@@ -26,6 +26,7 @@ public class Pistol
         p.game = new GameObject("Game").AddComponent<Game>();
         var cam = Part<Camera>("Main Camera", null, new Vector3(0, 1, -1));
         cam.gameObject.tag = "MainCamera";
+        cam.orthographic = true;
         cam.orthographicSize = 0.3f;
 
         p.root = new GameObject("Pistol").transform;

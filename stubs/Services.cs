@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -102,10 +103,12 @@ namespace UnityEngine
 
     // A web request. The setting WWW_HOST (e.g. http://127.0.0.1:8080) takes the place of the URL's scheme and
     // host, and the request is sent: GET, or POST of the form. Without it nothing leaves the machine: the request
-    // ends at once with empty text and an error. A coroutine that yields it goes on once it is done.
-    public class WWW
+    // ends at once with empty text and an error. A coroutine that yields it goes on once it is done. Dispose
+    // stops a request still under way.
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
+        readonly CancellationTokenSource cancel = new CancellationTokenSource();
         // Every request made, so that a test can wait for their answers.
         public static readonly List<WWW> sent = new List<WWW>();
         volatile bool done;
@@ -130,7 +133,7 @@ namespace UnityEngine
         {
             try
             {
-                var answer = form == null ? await client.GetAsync(address) : await client.PostAsync(address, new FormUrlEncodedContent(form.fields));
+                var answer = form == null ? await client.GetAsync(address, cancel.Token) : await client.PostAsync(address, new FormUrlEncodedContent(form.fields), cancel.Token);
                 text = await answer.Content.ReadAsStringAsync();
                 if (!answer.IsSuccessStatusCode) error = (int)answer.StatusCode + " " + answer.ReasonPhrase;
             }
@@ -140,6 +143,8 @@ namespace UnityEngine
             }
             done = true;
         }
+
+        public void Dispose() { cancel.Cancel(); }
     }
 }
 

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +99,8 @@ public class MechanismTests : PistolTest
     [Fact]
     public void JamsAndLightStrikes()
     {
+        GameOptions.SetJams(1);
+        Assert.InRange(Enumerable.Range(0, 10000).Count(i => GameUtil.ProbabilityCheck(GameOptions.GetJams())), 1, 30);
         GameOptions.SetJams(5);
         Ready(30);
         for (int i = 0; i < 10 && !p.bolt.IsJammed(); i++) PullTrigger();
@@ -165,6 +170,12 @@ public class MechanismTests : PistolTest
         toggle.gameObject.AddComponent<GS_Bolt_Lock_Toggle>();
         Host.Run(0.2f);
         Assert.Equal(1, toggle.GetValue());
+        var output = new StringWriter();
+        Console.SetOut(output);
+        ReleaseMagazine();
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Assert.Null(p.magazineManager.GetMagazine());
+        Assert.DoesNotContain("NullReferenceException", output.ToString());
         ToggleSafety();
         Click(285, 340);
         Assert.Equal(0, toggle.GetValue());

@@ -22,8 +22,11 @@ public class PistolTests : PistolTest
         Assert.NotNull(p.chamber.cartridge);
         Assert.Equal(0, p.slide.GetValue());
 
+        GS_Bullet bullet = p.chamber.cartridge.bullet;
         PullTrigger();
         Assert.Equal(2, Played("M9_Fire"));
+        Assert.True(bullet.gameObject.activeSelf);
+        Assert.True(bullet.transform.position.x > 1);
         Assert.Null(p.chamber.cartridge);
         Assert.Equal(1, p.slide.GetValue());
         Assert.Equal(1, p.slideStop.GetValue());

@@ -48,10 +48,12 @@ public class PolicyTests : SceneTest, IDisposable
         return HttpUtility.ParseQueryString(File.ReadAllLines(WebServices.consentFile).Last());
     }
 
+    // With no country the server is stopped, so the EU check fails.
     void BuildAgePanel(string country)
     {
         Host.NewScene();
-        Serve(country);
+        if (country != null) Serve(country);
+        else server.Close();
         Make<MenuPolicy>("Policy");
         age = Make<MenuPolicyAge>("Age");
         age.thisPanel = Go("This");
@@ -106,6 +108,13 @@ public class PolicyTests : SceneTest, IDisposable
 
         BuildAgePanel("US");
         Assert.True(age.nextPanel.activeSelf);
+
+        PlayerPrefs.DeleteAll();
+        BuildAgePanel(null);
+        age.ValidateAge(30);
+        age.AcceptAge();
+        Assert.True(age.nextPanel.activeSelf);
+        Assert.False(age.agreementPanel.activeSelf);
     }
 
     [Fact]

@@ -31,7 +31,7 @@ public class GS_Bolt_Lock_Toggle : MonoBehaviour {
 			cockChange = false;
 		}
 		
-		if(!triggerGroup.IsHammerCocked() && magManager.GetMagazine().IsEmpty() && boltSys.animBolt.GetValue() <= 0 ){
+		if(!triggerGroup.IsHammerCocked() && magManager.GetMagazine() != null && magManager.GetMagazine().IsEmpty() && boltSys.animBolt.GetValue() <= 0 ){
 			anim.SetValue(1);
 		}
 

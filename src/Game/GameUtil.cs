@@ -4,8 +4,8 @@ using System;
 public class GameUtil : MonoBehaviour {
 
 	public static bool ProbabilityCheck(float probability) {
-		float i = UnityEngine.Random.Range(0, 100);
-		bool b = (i <= probability);
+		float i = UnityEngine.Random.Range(0f, 100f);
+		bool b = (i < probability);
 		return b;
 	}
 	

@@ -40,7 +40,7 @@ public class GS_Bullet : MonoBehaviour {
     }
 
     public void Fire(GS_Muzzle sourceMuzzle) {
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
         transform.parent = null;
         muzzle = sourceMuzzle;
         transform.position = sourceMuzzle.transform.position;

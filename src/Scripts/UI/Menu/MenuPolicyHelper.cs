@@ -96,6 +96,7 @@ public class MenuPolicyHelper : MonoBehaviour
         WWW www = new WWW("http://www.consent-service.example/consent/i.php", form);
 
         yield return www;
+        www.Dispose();
     }
 
     public static IEnumerator SendConsentWithdrawToServer()
@@ -110,6 +111,7 @@ public class MenuPolicyHelper : MonoBehaviour
         WWW www = new WWW("http://www.consent-service.example/consent/i.php", form);
 
         yield return www;
+        www.Dispose();
     }
 
     static string GetDeviceId()

@@ -44,10 +44,11 @@ public class MenuPolicyAge : MonoBehaviour {
             }
         }
 
-        if(!mod_txt.Contains("is_eu\":true"))
+        if(string.IsNullOrEmpty(www.error) && !mod_txt.Contains("is_eu\":true"))
         {
             isEU = false;
         }
+        www.Dispose();
 
 
 
