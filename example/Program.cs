@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 // Does Unity's part for one weapon scene: frames at 60 a second, the pointer read from standard input,
@@ -18,6 +19,12 @@ public static class Program
             string[] word = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (word.Length == 0) continue;
             float Number(int i) { return float.Parse(word[i], CultureInfo.InvariantCulture); }
+            int numbers = word[0] == "wait" ? 1 : word[0] == "down" || word[0] == "move" ? 2 : 0;
+            if (word.Skip(1).Take(numbers).Count(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) < numbers)
+            {
+                Console.WriteLine("bad event: " + line);
+                continue;
+            }
             switch (word[0])
             {
                 case "down":

@@ -157,6 +157,7 @@ public class GS_Grenade : MonoBehaviour
         goPin.SetActive(false);
         goLever.SetActive(false);
         goGrenadeModel.SetActive(true);
+        transform.localScale = Vector3.one;
         currentState = GrenadeState.Idle;
         yield break;
     }

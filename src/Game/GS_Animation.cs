@@ -114,7 +114,7 @@ public class GS_Animation : MonoBehaviour {
 	}
 	
 	public void ToggleValue(){
-		if(currentValue >= 1){
+		if((revertInput ? 1.0f - currentValue : currentValue) >= 1){
 			SetValue(0);
 		}
 		else{

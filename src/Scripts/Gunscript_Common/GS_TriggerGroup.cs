@@ -71,8 +71,8 @@ public class GS_TriggerGroup : MonoBehaviour {
 			if (safety == null || !safety.IsEngaged() || !safety.blockUserHammerCock) {
 				hammerOffset = hammerMax;
 				weaponEffects.CockHammer();
-				return;
 			}
+			return;
 		}
 
 		if (safety == null || !safety.IsEngaged() || !safety.blockUserHammerDecock) {
