@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -170,12 +168,9 @@ public class MechanismTests : PistolTest
         toggle.gameObject.AddComponent<GS_Bolt_Lock_Toggle>();
         Host.Run(0.2f);
         Assert.Equal(1, toggle.GetValue());
-        var output = new StringWriter();
-        Console.SetOut(output);
-        ReleaseMagazine();
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        string logged = Logged(ReleaseMagazine);
         Assert.Null(p.magazineManager.GetMagazine());
-        Assert.DoesNotContain("NullReferenceException", output.ToString());
+        Assert.DoesNotContain("NullReferenceException", logged);
         ToggleSafety();
         Click(285, 340);
         Assert.Equal(0, toggle.GetValue());

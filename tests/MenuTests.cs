@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -63,11 +62,7 @@ public class MenuTests : SceneTest
         Assert.True(manager.IsRTL());
         Assert.Equal("تعديلات السلاح", manager.GetLocalizedValue("Weapon_Modifications"));
 
-        var output = new StringWriter();
-        Console.SetOut(output);
-        manager.LoadLocalizedText("loc_xx");
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Contains("ta null", output.ToString());
+        Assert.Contains("ta null", Logged(() => manager.LoadLocalizedText("loc_xx")));
         Assert.Equal("Localized text not found", manager.GetLocalizedValue("Weapon_Modifications"));
 
         var second = Make<LocalizationManager>("Localization 2");

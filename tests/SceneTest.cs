@@ -28,6 +28,16 @@ public abstract class SceneTest
 
     protected static int Played(string sound) { return AudioController.played.Count(s => s == sound); }
 
+    // What the scripts write to standard output while the action runs.
+    protected static string Logged(System.Action action)
+    {
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        action();
+        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        return output.ToString();
+    }
+
     protected static void Click(float x, float y)
     {
         Host.Pointer(x, y, true);
