@@ -55,7 +55,7 @@ public class GS_Grenade : MonoBehaviour
                     AudioController.Play(Sound_Grenade_Lever);
                 }
             }
-            AnimaveMovingFX();
+            AnimateMovingFX();
         }
         switch (currentState)
         {
@@ -115,7 +115,7 @@ public class GS_Grenade : MonoBehaviour
         }
     }
 
-    private void AnimaveMovingFX()
+    private void AnimateMovingFX()
     {
         if (goPin.activeSelf)
         {

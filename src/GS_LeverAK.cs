@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GS_LeverAK : MonoBehaviour
 {
-    private GS_LeverSelector leverSeletor;
+    private GS_LeverSelector leverSelector;
     public GS_TriggerGroup.FireMode[] leverVal;
     public float[] boltMax;
     public GS_TriggerGroup triggerGroup;
@@ -10,12 +10,12 @@ public class GS_LeverAK : MonoBehaviour
 
     void Start()
     {
-        leverSeletor = GetComponent<GS_LeverSelector>();
+        leverSelector = GetComponent<GS_LeverSelector>();
     }
 
     void Update()
     {
-        int val = leverSeletor.GetArrestedId();
+        int val = leverSelector.GetArrestedId();
         triggerGroup.fireMode = leverVal[val];
         if (animBolt != null)
         {

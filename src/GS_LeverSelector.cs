@@ -21,13 +21,13 @@ public class GS_LeverSelector : MonoBehaviour
         {
             if (arrestId == -1)
             {
-                float minDir = float.MaxValue;
+                float minDist = float.MaxValue;
                 for (int i = 0; i < arrestValues.Length; i++)
                 {
-                    float dir = Mathf.Abs(animLever.GetValue() - arrestValues[i]);
-                    if (dir < minDir)
+                    float dist = Mathf.Abs(animLever.GetValue() - arrestValues[i]);
+                    if (dist < minDist)
                     {
-                        minDir = dir;
+                        minDist = dist;
                         arrestId = i;
                     }
                 }

@@ -13,7 +13,7 @@ public class GS_Magazine : MonoBehaviour
     public Transform magazineOrientation;
     public Collider detectionCollider;
     private GS_Cartridge[] pool;
-    List<GS_Cartridge> cartridePool;
+    List<GS_Cartridge> cartridgePool;
     private int curPoolPos;
 
     public GS_MagazineManager magazineManager;
@@ -30,7 +30,7 @@ public class GS_Magazine : MonoBehaviour
     {
         startPos = transform.localPosition;
         startRot = transform.localRotation;
-        cartridePool = new List<GS_Cartridge>(capacity);
+        cartridgePool = new List<GS_Cartridge>(capacity);
         if (!internalMagazine)
         {
             for (int i = 0; i < capacity; i++)
@@ -38,7 +38,7 @@ public class GS_Magazine : MonoBehaviour
                 var go = (GameObject)Instantiate(cartridge.gameObject);
                 var newCartridge = go.GetComponent<GS_Cartridge>();
                 newCartridge.gameObject.SetActive(false);
-                cartridePool.Add(newCartridge);
+                cartridgePool.Add(newCartridge);
             }
         }
 
@@ -167,26 +167,26 @@ public class GS_Magazine : MonoBehaviour
         {
             return;
         }
-        cartridePool.Add(c);
+        cartridgePool.Add(c);
         count++;
         RefreshState();
     }
 
     private GS_Cartridge GetPooledCartridge()
     {
-        if (cartridePool.Count <= 0)
+        if (cartridgePool.Count <= 0)
         {
             return null;
         }
-        var cart = cartridePool[cartridePool.Count-1];
+        var cart = cartridgePool[cartridgePool.Count-1];
         if (internalMagazine)
         {
-            cartridePool.Remove(cart);
+            cartridgePool.Remove(cart);
         }
         else
         {
-            cartridePool.Remove(cart);
-            cartridePool.Insert(0, cart);
+            cartridgePool.Remove(cart);
+            cartridgePool.Insert(0, cart);
         }
         cart.Reset();
         cart.gameObject.SetActive(true);

@@ -54,11 +54,11 @@ public class GS_Animation : MonoBehaviour {
 			return;
 		}
 
-		float valu = Mathf.Clamp(val, minValue, maxValue);
-		if(Mathf.Abs(currentValue - valu) > 0.0f){
+		float clampedValue = Mathf.Clamp(val, minValue, maxValue);
+		if(Mathf.Abs(currentValue - clampedValue) > 0.0f){
 			valueChanged = true;
 		}
-		currentValue = valu;
+		currentValue = clampedValue;
 		
 		float interactionValue = currentValue;
 		if(IsInteracting()){
@@ -74,7 +74,7 @@ public class GS_Animation : MonoBehaviour {
 			
 			switch(syncValueType){
 			case SyncAnimValueType.Clamped:
-				giveValue = valu;
+				giveValue = clampedValue;
 				
 				break;
 				

@@ -95,15 +95,15 @@ public class GS_BoltSystem : MonoBehaviour {
             weapon.transform.parent = goBoltMovement.transform;
         }
         Vector3 targetRot = Vector3.zero;
-        float sm = 4;
+        float rotationSpeed = 4;
         if (animBolt.IsInteracting() && animBolt.GetValue() >= 1 || animBoltChargingHandle != null && animBoltChargingHandle.IsInteracting() && animBoltChargingHandle.GetValue() >= 1) {
             targetRot = boltInteractionMovementDir * 0.75f;
             if (Game.instance.IsFlipped()) {
                 targetRot = -targetRot;
             }
-            sm *= 0.75f;
+            rotationSpeed *= 0.75f;
         }
-        goBoltMovement.transform.localRotation = Quaternion.RotateTowards(goBoltMovement.transform.localRotation, Quaternion.Euler(targetRot), Time.deltaTime * sm);
+        goBoltMovement.transform.localRotation = Quaternion.RotateTowards(goBoltMovement.transform.localRotation, Quaternion.Euler(targetRot), Time.deltaTime * rotationSpeed);
     }
 
     void LateUpdate() {
@@ -151,7 +151,7 @@ public class GS_BoltSystem : MonoBehaviour {
         weaponEffects.Handling(animBolt);
         switch (currentBoltState) {
             case BoltState.Idle: {
-                CheckChember();
+                CheckChamber();
                 if (animBolt.GetValue() <= 0 && magazineManager.GetMagazine() != null) {
                     magazineManager.GetMagazine().RefreshState();
                 }
@@ -163,7 +163,7 @@ public class GS_BoltSystem : MonoBehaviour {
             }
             case BoltState.Forward: {
                 animBolt.SetValue(Mathf.MoveTowards(animBolt.GetValue(), 0, Time.deltaTime * slideSpeed * Mathf.Clamp(1 - animBolt.GetValue(), 0.2f, 1)));
-                CheckChember();
+                CheckChamber();
                 UpdateChamberAnim();
                 if (animBolt.GetValue() <= 0) {
                     if (magazineManager.GetMagazine() != null) {
@@ -192,7 +192,7 @@ public class GS_BoltSystem : MonoBehaviour {
                     chamber.cartridge.transform.parent = chamber.chamberPosJam;
                     return;
                 }
-                CheckChember();
+                CheckChamber();
                 if (animBolt.GetValue() >= 1) {
                     if (chamber.cartridge != null) {
                         ejector.Eject(chamber.cartridge);
@@ -218,7 +218,7 @@ public class GS_BoltSystem : MonoBehaviour {
                 break;
             }
             case BoltState.CartridgeJam: {
-                CheckChember();
+                CheckChamber();
                 DropSlideForward();
                 if (chamber.cartridge == null) {
                     ChangeBoltState(BoltState.Idle);
@@ -257,17 +257,17 @@ public class GS_BoltSystem : MonoBehaviour {
             animBolt.minValue = 1;
         }
         if (animBoltForwardAssist != null) {
-            const float aSs = 5;
+            const float forwardAssistSpeed = 5;
             if (animBoltForwardAssist.GetValue() > 0 && currentBoltState == BoltState.BoltJam) {
                 animBolt.minValue = 0;
-                animBolt.SetValue(animBolt.GetValue() - Time.deltaTime * aSs);
+                animBolt.SetValue(animBolt.GetValue() - Time.deltaTime * forwardAssistSpeed);
                 weaponEffects.Slide(animBolt);
                 if (animBolt.GetValue() > 0) {
                     return;
                 }
                 currentBoltState = BoltState.Idle;
             }
-            animBoltForwardAssist.SetValue(Mathf.MoveTowards(animBoltForwardAssist.GetValue(), 0, Time.deltaTime * aSs));
+            animBoltForwardAssist.SetValue(Mathf.MoveTowards(animBoltForwardAssist.GetValue(), 0, Time.deltaTime * forwardAssistSpeed));
         }
         switch (currentBoltState) {
             case BoltState.Idle: {
@@ -289,7 +289,7 @@ public class GS_BoltSystem : MonoBehaviour {
                 DropSlideForward();
                 weaponEffects.Slide(animBolt);
                 triggerGroup.UpdateBolt(animBolt, currentBoltState);
-                CheckChember();
+                CheckChamber();
                 break;
             }
             case BoltState.Hammer: {
@@ -324,7 +324,7 @@ public class GS_BoltSystem : MonoBehaviour {
                     break;
                 }
                 animBolt.SetValue(Mathf.MoveTowards(animBolt.GetValue(), 0, Time.deltaTime * slideSpeed * Mathf.Clamp(1 - animBolt.GetValue(), 0.2f, 1)));
-                CheckChember();
+                CheckChamber();
                 if (animBolt.GetValue() <= 0) {
                     ChangeBoltState(BoltState.Idle);
                 }
@@ -350,7 +350,7 @@ public class GS_BoltSystem : MonoBehaviour {
                     }
                     return;
                 }
-                CheckChember();
+                CheckChamber();
                 if (animBolt.GetValue() >= 1) {
                     if (triggerGroup.ShouldOverdrive()) {
                         GS_Magazine mag = magazineManager.GetMagazine();
@@ -405,7 +405,7 @@ public class GS_BoltSystem : MonoBehaviour {
                 break;
             }
             case BoltState.CartridgeJam: {
-                CheckChember();
+                CheckChamber();
                 DropSlideForward();
                 if (chamber.cartridge == null || chamber.cartridge.transform.parent.Equals(chamber.chamberPos)) {
                     ChangeBoltState(BoltState.Idle);
@@ -422,7 +422,7 @@ public class GS_BoltSystem : MonoBehaviour {
                     break;
                 }
                 DropSlideForward();
-                CheckChember();
+                CheckChamber();
                 animBolt.minValue = 0.25f;
                 if (animBolt.GetValue() < animBolt.minValue) {
                     animBolt.SetValue(animBolt.minValue);
@@ -505,7 +505,7 @@ public class GS_BoltSystem : MonoBehaviour {
         chamber.chamberAnim.SetValue(chamber.chamberAnim.GetValue() - (delta*10 * chamber.chamberAnimSpeed));
     }
 
-    void CheckChember() {
+    void CheckChamber() {
         if (chamber.cartridge != null) {
             UpdateChamberAnim();
             if (animBolt.GetValue() <= chamber.chamberBoltEndPos && chamber.cartridge.transform.parent != null && !chamber.cartridge.transform.parent.Equals(chamber.chamberEndPos) && !chamber.cartridge.transform.parent.Equals(chamber.chamberPosJam)) {

@@ -27,9 +27,9 @@ public class MenuReward : MonoBehaviour {
         return GetIdFor(rewardCandidates[eligibleWeapon], allEntries);
     }
 
-    int GetIdFor(MenuWeaponSelection.MenuWeaponEntry selectedId, List<MenuWeaponSelection.MenuWeaponEntry> allEntries) {
+    int GetIdFor(MenuWeaponSelection.MenuWeaponEntry selectedEntry, List<MenuWeaponSelection.MenuWeaponEntry> allEntries) {
         for(int i = 0; i < allEntries.Count; i++) {
-            if(allEntries[i] == selectedId) {
+            if(allEntries[i] == selectedEntry) {
                return i;
             }
         }
@@ -40,9 +40,9 @@ public class MenuReward : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        Color img = imgCurrent.color;
-        img.a = Mathf.MoveTowards(img.a, 1, Time.deltaTime * 5);
-        imgCurrent.color = img;
+        Color color = imgCurrent.color;
+        color.a = Mathf.MoveTowards(color.a, 1, Time.deltaTime * 5);
+        imgCurrent.color = color;
     }
 
     private IEnumerator SelectRandomWeapon(int selectedId)

@@ -43,18 +43,18 @@ public class GS_MultiSelector : MonoBehaviour {
 			desiredRot = Quaternion.LookRotation(selector.transform.position - pos, lookUp.forward);
 		} else {
 			float lastDist = float.MaxValue;
-			GameObject svet = null;
+			GameObject nearestPose = null;
 			//pozicia kam pashova selector
 			for (int i = 0;i < poses.Length;i++) {
 				float calcDist = (poses[i].transform.position - arrestPos.position).sqrMagnitude;
 				if (calcDist < lastDist) {
 					lastDist = calcDist;
-					svet = poses[i];
+					nearestPose = poses[i];
 				}
 			}
 
-			if (svet != null) {
-				desiredRot = Quaternion.LookRotation(svet.transform.position - selector.transform.position, lookUp.forward);
+			if (nearestPose != null) {
+				desiredRot = Quaternion.LookRotation(nearestPose.transform.position - selector.transform.position, lookUp.forward);
 			}
 		}
 

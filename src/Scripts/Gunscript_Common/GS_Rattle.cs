@@ -12,12 +12,12 @@ public class GS_Rattle : MonoBehaviour
 	void Update()
 	{
 		Vector3 pos = localPos;
-		float dist_left_right = -0.01f;
+		float dist_left = -0.01f;
 		float dist_right = 0.01f;
 
-		pos.x += Random.Range(dist_left_right, dist_right);
-		pos.y += Random.Range(dist_left_right, dist_right);
-		pos.z += Random.Range(dist_left_right, dist_right);
+		pos.x += Random.Range(dist_left, dist_right);
+		pos.y += Random.Range(dist_left, dist_right);
+		pos.z += Random.Range(dist_left, dist_right);
 
 		transform.localPosition = Vector3.MoveTowards(transform.localPosition, pos, Time.deltaTime * 10);
 	}
