@@ -77,7 +77,7 @@ public class GS_Cartridge : MonoBehaviour
         muzzle = null;
         energy = UnityEngine.Random.Range(0.01f, 0.02f);
         transform.parent = null;
-        transform.Rotate(Vector3.right * (float)UnityEngine.Random.Range(5, 55));
+        transform.Rotate(Vector3.right * UnityEngine.Random.Range(5, 55));
         ejected = true;
         
     }

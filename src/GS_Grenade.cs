@@ -20,7 +20,7 @@ public class GS_Grenade : MonoBehaviour
     public GameObject goExplosion;
     public GameObject goPin;
     public GameObject goLever;
-    private GS_Grenade.GrenadeState currentState;
+    private GrenadeState currentState;
     private bool strikerSpringActive;
     private float leverUpForce;
     private float fuseTime;

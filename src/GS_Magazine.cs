@@ -35,7 +35,7 @@ public class GS_Magazine : MonoBehaviour
         {
             for (int i = 0; i < capacity; i++)
             {
-                var go = (GameObject)Instantiate(cartridge.gameObject);
+                var go = Instantiate(cartridge.gameObject);
                 var newCartridge = go.GetComponent<GS_Cartridge>();
                 newCartridge.gameObject.SetActive(false);
                 cartridgePool.Add(newCartridge);
@@ -86,7 +86,7 @@ public class GS_Magazine : MonoBehaviour
             transform.rotation = magazineManager.transform.rotation;
             if (animRotatingMag != null)
             {
-                animRotatingMag.SetValue(Mathf.MoveTowards(animRotatingMag.GetValue(), 1 - ((float)count)/((float)capacity), Time.deltaTime *2.5f));
+                animRotatingMag.SetValue(Mathf.MoveTowards(animRotatingMag.GetValue(), 1 - (float)count/capacity, Time.deltaTime *2.5f));
             }
         }
     }

@@ -4,9 +4,7 @@ using System;
 public class GameUtil : MonoBehaviour {
 
 	public static bool ProbabilityCheck(float probability) {
-		float i = UnityEngine.Random.Range(0f, 100f);
-		bool b = (i < probability);
-		return b;
+		return UnityEngine.Random.Range(0f, 100f) < probability;
 	}
 	
 	public static void PlayWithPitch(string snd, float pitch){

@@ -478,7 +478,7 @@ public class GS_BoltSystem : MonoBehaviour {
             if (reloadAnim.GetValue() >= reloadAnim.maxValue) {
                 break;
             }
-            lastPos = Vector3.zero - i * reloadDir * 10.15f;
+            lastPos = -i * reloadDir * 10.15f;
             reloadAnim.GetInteractable().StayInteraction(lastPos, false);
             yield return null;
         }
@@ -487,7 +487,7 @@ public class GS_BoltSystem : MonoBehaviour {
             if (reloadAnim.GetValue() <= 0) {
                 break;
             }
-            reloadAnim.GetInteractable().StayInteraction(lastPos + Vector3.zero + i * reloadDir * 10.1f, false);
+            reloadAnim.GetInteractable().StayInteraction(lastPos + i * reloadDir * 10.1f, false);
             yield return null;
         }
         reloadAnim.SetValue(0);

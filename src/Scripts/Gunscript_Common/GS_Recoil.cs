@@ -28,7 +28,7 @@ public class GS_Recoil : MonoBehaviour
 		desiredRecoil = Mathf.MoveTowards(desiredRecoil, 0f, Time.deltaTime * 20);
 
 		Vector3 localEuler = transform.localEulerAngles;
-		localEuler.x = -activeRecoil * 1f * rotationalRecoil * GameOptions.GetRotationalRecoil();
+		localEuler.x = -activeRecoil * rotationalRecoil * GameOptions.GetRotationalRecoil();
 
 		//zigzag effect
 		activeWaveRecoil = Mathf.MoveTowards(activeWaveRecoil, 0f, Time.deltaTime * 5);

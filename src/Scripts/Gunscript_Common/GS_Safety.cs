@@ -32,7 +32,7 @@ public class GS_Safety : MonoBehaviour {
 		weaponEffects = GetComponent<GS_WeaponEffects>();
 
 		interSafety.SetValue(1f);
-		bool b = interSafety.HasValueChanged();
+		interSafety.HasValueChanged();
 		UpdateSafety(true);
 	}
 

@@ -329,8 +329,6 @@ public class GS_TriggerGroup : MonoBehaviour {
 			hammerOffset = animBolt.GetValue();
 		}
 
-		float finalHammer = Mathf.Clamp(animBolt.GetValue() + hammerOffset, 0f, triggerMax);
-
 		UpdateHammer(true, boltState == GS_BoltSystem.BoltState.Idle);
 	}
 
