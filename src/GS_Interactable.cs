@@ -47,7 +47,7 @@ public class GS_Interactable : MonoBehaviour
     {
         lastRawPos = pos;
         if (translatePositionToWorld)
-            pos = Game.instance.TGetMPos(pos);
+            pos = Game.instance.TranslatePositionToWorld(pos);
         if (interactionType == InteractionType.Toggle)
         {
             anim.ToggleValue();
@@ -64,7 +64,7 @@ public class GS_Interactable : MonoBehaviour
     {
         lastRawPos = pos;
         if (translatePositionToWorld)
-            pos = Game.instance.TGetMPos(pos);
+            pos = Game.instance.TranslatePositionToWorld(pos);
         activeInteraction = true;
         deltaPos = pos - lastPos;
         CalcPos();
@@ -75,7 +75,7 @@ public class GS_Interactable : MonoBehaviour
     {
         lastRawPos = pos;
         if (translatePositionToWorld)
-            pos = Game.instance.TGetMPos(pos);
+            pos = Game.instance.TranslatePositionToWorld(pos);
         deltaPos = pos - lastPos;
         CalcPos();
         activeInteraction = false;

@@ -41,7 +41,7 @@ public class Game : MonoBehaviour {
 		return GameOptions.GetFlip();
 	}
 
-	public Vector3 TGetMPos(Vector3 pos){
+	public Vector3 TranslatePositionToWorld(Vector3 pos){
 		return Camera.main.ScreenToWorldPoint(pos);
 	}
 }
