@@ -32,9 +32,10 @@ public abstract class SceneTest
     protected static string Logged(System.Action action)
     {
         var output = new System.IO.StringWriter();
+        var before = System.Console.Out;
         System.Console.SetOut(output);
         action();
-        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        System.Console.SetOut(before);
         return output.ToString();
     }
 
